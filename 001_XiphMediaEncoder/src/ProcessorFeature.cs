@@ -1,0 +1,27 @@
+namespace XiphMediaEncoder;
+
+/// <summary>
+/// Represents processor features that can be detecting using IsProcessorFeaturesPresent.
+/// </summary>
+public enum ProcessorFeature : uint
+{
+    /// <summary>
+    /// The target feature is MMX.
+    /// </summary>
+    MMX = 3u,
+
+    /// <summary>
+    /// The target feature is SSE.
+    /// </summary>
+    SSE = 6u,
+
+    /// <summary>
+    /// The target feature is SSE2.
+    /// </summary>
+    SSE2 = 10u,
+
+    /// <summary>
+    /// The target feature is SSE3.
+    /// </summary>
+    SSE3 = 13u,
+}
