@@ -69,7 +69,8 @@ namespace XiphMediaEncoder
                 builder.Replace(@"\", null);
                 // Only a ':' at index 1, the drive letter colon, is exempt. A colon anywhere else
                 // is still reported.
-                builder.Replace(":", null, 1, 1);
+                if (builder.Length > 1)
+                    builder.Replace(":", null, 1, 1);
             }
 
             // Intersect yields distinct characters, so each invalid character is listed once
@@ -94,7 +95,7 @@ namespace XiphMediaEncoder
             }
             else if (path.Length > 2)
             {
-                return path[1] == ':' && path[2] == Path.DirectorySeparatorChar && char.IsLetter(path[0]);
+                return path[1] == ':' && path[2] == '\\' && char.IsLetter(path[0]);
             }
 
             return false;
