@@ -92,7 +92,8 @@ namespace XiphMediaEncoder
             StringBuilder result = PatternFromTags(template, tags, (s => s.Replace(@"\", null)));
             // Collapses doubled separators left by empty segments, starting at index 2 so that a
             // leading UNC "\\" stays intact.
-            result.Replace(@"\\", @"\", 2, result.Length - 2);
+            if (result.Length > 2)
+                result.Replace(@"\\", @"\", 2, result.Length - 2);
 
             return PathNormalizer.NormalizePath(result.ToString());
         }
@@ -233,7 +234,7 @@ namespace XiphMediaEncoder
             // Drops the root before splitting: the "\\server\" prefix of a UNC path, or a
             // three-character "C:\" drive root. Paths shorter than 3 characters make Remove throw.
             string[] splittedPath = path.StartsWith("\\\\")
-                ? path.Remove(0, path.IndexOf(separator.ToString(), 3) + 2).Split(separator)
+                ? path.Remove(0, path.IndexOf(separator[0], 3) + 1).Split(separator)
                 : path.Remove(0, 3).Split(separator);
 
             //Walk through the path in reverse.
