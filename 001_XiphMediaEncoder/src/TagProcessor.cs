@@ -90,9 +90,9 @@ namespace XiphMediaEncoder
             // Backslashes are stripped from tag values, so a value cannot add folder levels to the
             // path.
             StringBuilder result = PatternFromTags(template, tags, (s => s.Replace(@"\", null)));
-            // Collapses doubled separators left by empty segments, starting at index 2 so that a
-            // leading UNC "\\" stays intact.
-            if (result.Length > 2)
+            // Collapses doubled separators left by empty segments, repeating until none is left
+            // and starting at index 2 so that a leading UNC "\\" stays intact.
+            while (result.Length > 2 && result.ToString(2, result.Length - 2).Contains(@"\\"))
                 result.Replace(@"\\", @"\", 2, result.Length - 2);
 
             return PathNormalizer.NormalizePath(result.ToString());

@@ -28,6 +28,7 @@ namespace XiphMediaEncoder.Tests
             var tags = Tags("ARTIST", @"AC\DC", "TITLE", "Hel/lo");
 
             Assert.Equal(@"\\srv\ACDC\Hello", TagProcessor.PathFromTags(@"\\srv\|ARTIST|\|ALBUM|\|TITLE|", tags));
+            Assert.Equal(@"ACDC\Hello", TagProcessor.PathFromTags(@"|ARTIST|\<|ALBUM|>\<|DISC|>\|TITLE|", tags));
         }
 
         [Fact]
