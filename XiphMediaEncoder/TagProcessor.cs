@@ -52,7 +52,7 @@ namespace XiphMediaEncoder
         /// <param name="tags">Tags.</param>
         /// <param name="rgxTag">Regular expression to match tags.</param>
         /// <returns>True if all tags of the section are available.</returns>
-        private static bool IsTemplateComplete(string sub, SortedList<string, List<string>> tags, Regex rgxTag)
+        private static bool IsSectionComplete(string sub, SortedList<string, List<string>> tags, Regex rgxTag)
         {
             var match = rgxTag.Matches(sub);
             List<string> matches = new List<string>();
@@ -130,7 +130,7 @@ namespace XiphMediaEncoder
                 string sub = str.Substring(index, length);
 
                 //Check if the section is complete and can be inserted
-                if (IsTemplateComplete(sub, tags, rgxTag))
+                if (IsSectionComplete(sub, tags, rgxTag))
                 {
                     /*
                         * Removing the attribs but keep the content.
@@ -156,7 +156,7 @@ namespace XiphMediaEncoder
             {
                 StringBuilder replaceBuilder = new StringBuilder(item);
                 match = rgxTag.Matches(item);
-                bool found = false;
+                bool tagMissing = false;
 
                 foreach (Match m in match)
                 {
@@ -171,13 +171,13 @@ namespace XiphMediaEncoder
                     else
                     {
                         //The tag is not available, the item gets removed
-                        found = true;
+                        tagMissing = true;
                     }
                 }
 
                 // A tag missing outside a section is replaced with nothing instead of being left
                 // as literal "|TAG|" text.
-                builder.Replace(item, found ? null : replaceBuilder.ToString());
+                builder.Replace(item, tagMissing ? null : replaceBuilder.ToString());
             }
 
             return builder;
