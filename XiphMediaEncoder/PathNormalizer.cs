@@ -40,7 +40,7 @@ namespace XiphMediaEncoder
             {
                 if (c == '\\' && isPath)
                     continue;
-                else if (c == ':' && builder.Length >= 2 && isPath != false)
+                else if (c == ':' && builder.Length >= 2 && isPath)
                     builder.Replace(":", null, 2, builder.Length - 2);
                 else
                     builder.Replace(c.ToString(), null);
