@@ -8,20 +8,20 @@ public enum ProcessorFeature : uint
     /// <summary>
     /// The target feature is MMX.
     /// </summary>
-    MMX = 3u,
+    MMX = 3,
 
     /// <summary>
     /// The target feature is SSE.
     /// </summary>
-    SSE = 6u,
+    SSE = 6,
 
     /// <summary>
     /// The target feature is SSE2.
     /// </summary>
-    SSE2 = 10u,
+    SSE2 = 10,
 
     /// <summary>
     /// The target feature is SSE3.
     /// </summary>
-    SSE3 = 13u,
+    SSE3 = 13,
 }
