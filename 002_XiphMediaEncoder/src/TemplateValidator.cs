@@ -163,9 +163,9 @@ namespace XiphMediaEncoder
             if (template.Length == 0) // Consider empty template as valid.
                 return null;
 
-            int counterPrefix = 0;
-            int counterPostfix = 0;
-            int counterAbsolute = 0;
+            int counterTemplateChar = 0;
+            int counterAttribClose = 0;
+            int counterAttribOpen = 0;
 
             foreach (char c in template)
             {
@@ -174,20 +174,20 @@ namespace XiphMediaEncoder
                     case '=':
                         break;
                     case '|':
-                        counterPrefix++;
+                        counterTemplateChar++;
                         break;
                     case '>':
-                        counterPostfix++;
+                        counterAttribClose++;
                         break;
                     case '<':
-                        counterAbsolute++;
+                        counterAttribOpen++;
                         break;
                 }
             }
 
             // Every '<' must be matched by a '>'. Both are stripped before the file name check,
             // since each is an invalid file name character.
-            if (counterPrefix < 2 || counterPrefix % 2 != 0 || counterAbsolute != counterPostfix || template.Contains("||")) // Has at least two tags and tags come in pairs.
+            if (counterTemplateChar < 2 || counterTemplateChar % 2 != 0 || counterAttribOpen != counterAttribClose || template.Contains("||")) // Has at least two tags and tags come in pairs.
               return "There is a syntax error in template.";
 
             StringBuilder templateBuilder = new StringBuilder(template);
@@ -237,9 +237,9 @@ namespace XiphMediaEncoder
             if (template.Length == 0) // Consider empty template as valid.
                 return null;
 
-            int counterPrefix = 0;
-            int counterPostfix = 0;
-            int counterAbsolute = 0;
+            int counterTemplateChar = 0;
+            int counterAttribClose = 0;
+            int counterAttribOpen = 0;
 
             foreach (char c in template)
             {
@@ -248,19 +248,19 @@ namespace XiphMediaEncoder
                     case '=':
                         break;
                     case '|':
-                        counterPrefix++;
+                        counterTemplateChar++;
                         break;
                     case '>':
-                        counterPostfix++;
+                        counterAttribClose++;
                         break;
                     case '<':
-                        counterAbsolute++;
+                        counterAttribOpen++;
                         break;
                 }
             }
 
             // Unlike the other templates, this one needs no tags, so plain text is accepted here.
-            if (counterPrefix % 2 != 0 || counterAbsolute != counterPostfix || template.Contains("||")) // Tags come in pairs.
+            if (counterTemplateChar % 2 != 0 || counterAttribOpen != counterAttribClose || template.Contains("||")) // Tags come in pairs.
                 return "There is a syntax error in template.";
 
 
